@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// The explosion prefab's component.
+public class Explosion : MonoBehaviour {
+}
