@@ -68,10 +68,9 @@ public class map : MonoBehaviour {
             int c = profile.Get(item);
             //раскидываем случайные бомбы на карте, где лежат монеты
             while (c > 0) {
-                // The upper bound is exclusive, so row xMax and column zMax never receive a bomb
-                // or a ghost.
-                x = UnityEngine.Random.Range(0, xMax);
-                z = UnityEngine.Random.Range(0, zMax);
+                // Range excludes its upper bound, so + 1 takes in the last row and column.
+                x = UnityEngine.Random.Range(0, xMax + 1);
+                z = UnityEngine.Random.Range(0, zMax + 1);
                 if (levelMap[x, z] != null && levelMap[x, z].defType == paramType.Coin) {
                     levelMap[x, z].defType = item;
                     c--;
@@ -100,8 +99,8 @@ public class map : MonoBehaviour {
         Vector3 curPos = Vector3.zero; //вспомогательная переменная
         //раскладываем призраков
         while (gn > 0) {
-            x = UnityEngine.Random.Range(0, xMax);
-            z = UnityEngine.Random.Range(0, zMax);
+            x = UnityEngine.Random.Range(0, xMax + 1);
+            z = UnityEngine.Random.Range(0, zMax + 1);
             if (levelMap[x, z] != null) {
                 curPos = pointToWorld(new Algorithms.Point(x, z));
                 // проверяем, не слишком ли близко склады к пакману - и если да - размещяем

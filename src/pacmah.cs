@@ -86,6 +86,7 @@ public class pacmah : MonoBehaviour
 			if (Input.GetMouseButtonUp(0))
 			{
 				this.distance = 0f;
+				this.mousePos = Vector3.zero;
 			}
 			if (Input.GetMouseButton(0))
 			{
