@@ -74,9 +74,9 @@ public static class Program {
         for (int z = m.GetLength(1) - 1; z >= 0; z--) {
             for (int x = 0; x < m.GetLength(0); x++) {
                 Point p = new Point(x, z);
-                paramType t = m[x, z] == null ? paramType.NONE : m[x, z].type;
-                s.Append(p.Equals(me) ? 'C' : ghosts.Contains(p) ? 'G' : m[x, z] == null ? ' ' :
-                    t == paramType.NONE ? '.' : t == paramType.Coin ? 'o' : t == paramType.Star ? '*' : 'b');
+                cellType c = m[x, z];
+                s.Append(p.Equals(me) ? 'C' : ghosts.Contains(p) ? 'G' : c == null ? ' ' : c.type == paramType.NONE ? '.' :
+                    c.type == paramType.Coin ? 'o' : c.type == paramType.Star ? '*' : 'b');
             }
             s.AppendLine();
         }
