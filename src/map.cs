@@ -67,7 +67,8 @@ public class map : MonoBehaviour {
             //получаем кол-во бомб данного типа из профиля
             int c = profile.Get(item);
             //раскидываем случайные бомбы на карте, где лежат монеты
-            while (c > 0) {
+            // Stops once no coin cell is left: bombs beyond them are not placed.
+            while (c > 0 && Player.totalCoins > 0) {
                 // Range excludes its upper bound, so + 1 takes in the last row and column.
                 x = UnityEngine.Random.Range(0, xMax + 1);
                 z = UnityEngine.Random.Range(0, zMax + 1);

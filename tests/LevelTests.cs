@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Algorithms;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,15 @@ public class LevelTests : Game {
         Assert.All(ghosts, g => Assert.True((g.position - pacmah.instance.transform.position).sqrMagnitude > 15000));
         // The last row and column take ghosts too.
         Assert.Contains(ghosts, g => map.WorldToPoint(g.position).X == 17 || map.WorldToPoint(g.position).Y == 9);
+    }
+
+    // More bombs owned than coin cells: each cell takes one and the level still starts.
+    [Fact]
+    public void moreBombsThanCoinCellsFillEveryCell() {
+        profile.Set(paramType.Ball, 60);
+        Assert.True(Task.Run(() => Program.command("startLevel1")).Wait(10000));
+        Assert.Equal(55, cells().Count(c => profile.isBomb(c.type)));
+        Assert.Equal(0, Player.totalCoins);
     }
 
     [Fact]
