@@ -90,19 +90,19 @@ public class pacmah : MonoBehaviour
 			}
 			if (Input.GetMouseButton(0))
 			{
-				float num = Input.mousePosition.x - this.mousePos.x;
-				float num2 = Input.mousePosition.y - this.mousePos.y;
-				float num3 = (num >= 0f) ? num : (-num);
-				float num4 = (num2 >= 0f) ? num2 : (-num2);
+				float dx = Input.mousePosition.x - this.mousePos.x;
+				float dy = Input.mousePosition.y - this.mousePos.y;
+				float absX = (dx >= 0f) ? dx : (-dx);
+				float absY = (dy >= 0f) ? dy : (-dy);
 				// Swipes need 25 px of combined x and y travel. Re-anchoring lets one long drag
 				// give several moves.
-				if (num3 + num4 > 25f)
+				if (absX + absY > 25f)
 				{
 					this.distance = 45f;
 					this.mousePos = Input.mousePosition;
-					if (num3 > num4)
+					if (absX > absY)
 					{
-						if (num > 0f)
+						if (dx > 0f)
 						{
 							this.moveRight();
 						}
@@ -111,7 +111,7 @@ public class pacmah : MonoBehaviour
 							this.moveLeft();
 						}
 					}
-					else if (num2 < 0f)
+					else if (dy < 0f)
 					{
 						this.moveBack();
 					}
