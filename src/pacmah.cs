@@ -48,7 +48,6 @@ public class pacmah : MonoBehaviour
 		yield return new WaitForSeconds(1f);
 		this.playing = true;
 		this.getNextPoint(false);
-		yield break;
 	}
 
 	private void Update()
@@ -208,16 +207,16 @@ public class pacmah : MonoBehaviour
 	private void getNextPoint(bool onlyWish = false)
 	{
 		map.catchDrop(this.point);
-		Point point = Point.Zero;
+		Point nextPoint = Point.Zero;
 		if (!this.wishPoint.Empty)
 		{
-			point = map.getPoint(this.point, this.wishPoint);
-			if (point.Empty && onlyWish)
+			nextPoint = map.getPoint(this.point, this.wishPoint);
+			if (nextPoint.Empty && onlyWish)
 			{
 				// A turn that doesn't fit at the target is retried from the grid point just left.
-				point = map.getPoint(this.point - this.direction, this.wishPoint);
+				nextPoint = map.getPoint(this.point - this.direction, this.wishPoint);
 			}
-			if (!point.Empty)
+			if (!nextPoint.Empty)
 			{
 				this.direction = this.wishPoint;
 			}
@@ -227,27 +226,27 @@ public class pacmah : MonoBehaviour
 				return;
 			}
 		}
-		if (point.Empty)
+		if (nextPoint.Empty)
 		{
-			point = map.getPoint(this.point, this.direction);
+			nextPoint = map.getPoint(this.point, this.direction);
 		}
 		// Blocked ahead: try the swapped axis, then its inverse.
-		if (point.Empty)
+		if (nextPoint.Empty)
 		{
 			this.direction.swap();
-			point = map.getPoint(this.point, this.direction);
-			if (point.Empty)
+			nextPoint = map.getPoint(this.point, this.direction);
+			if (nextPoint.Empty)
 			{
 				this.direction.inverse();
-				point = map.getPoint(this.point, this.direction);
+				nextPoint = map.getPoint(this.point, this.direction);
 			}
 		}
 		// Before playing starts only direction changes; position and destination stay.
 		if (this.playing)
 		{
 			this._expoint = this.point;
-			this.point = point;
-			this.dest = map.pointToWorld(point);
+			this.point = nextPoint;
+			this.dest = map.pointToWorld(nextPoint);
 			base.transform.LookAt(this.dest);
 			base.transform.Rotate(0f, 180f, 0f);
 		}
