@@ -106,7 +106,7 @@ public class map : MonoBehaviour {
                 curPos = pointToWorld(new Algorithms.Point(x, z));
                 // проверяем, не слишком ли близко склады к пакману - и если да - размещяем
                 if ((pacmah.instance.transform.position - curPos).sqrMagnitude > 15000) {
-                    var go = Instantiate<GameObject>(ghostPrefab.gameObject);
+                    var go = Instantiate(ghostPrefab);
                     go.transform.localScale = Vector3.one;
                     go.transform.position = curPos;
                     gn--;
