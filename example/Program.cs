@@ -129,10 +129,10 @@ public static class Program {
         var level = child("map", null, 0, 0).AddComponent<map>();
         for (int x = 1; x <= 17; x++) {
             for (int z = 1; z <= 9; z++) {
-                if (x == 1 || x == 9 || x == 17 || z == 1 || z == 9) child("coin", level.gameObject, x * 10, z * 10);
+                if (x == 1 || x == 9 || x == 17 || z == 1 || z == 9) child("coin", level.gameObject, x * map.step, z * map.step);
             }
         }
-        var pac = child("pacmah", null, 10, 10);
+        var pac = child("pacmah", null, map.step, map.step);
         pac.AddComponent<pacmah>();
         pac.AddComponent<Animator>();
         child("player", null, 0, 0).AddComponent<Player>();
